@@ -110,6 +110,8 @@ public class Crossword : App
             clearButton.buttons[0].onClick.AddListener(delegate { ClearCrossword(); });
             colorMinusButton.buttons[0].onClick.AddListener(delegate { RemoveColor(); });
             saveButton.buttons[0].onClick.AddListener(delegate { ButtonClicked("SFM_SAVE"); });
+            recolorButton.buttons[0].onClick.AddListener(delegate { RecolorAll(); });
+            hideButton.buttons[0].onClick.AddListener(delegate { ToggleLetters(); });
 
             // Set after AssignObjects has read squareSize from the prefab.
             arrowParent.rects[0].sizeDelta = squareSize;
