@@ -413,7 +413,7 @@ namespace UnityEngine
     /// </summary>
     public static class PlayerLoop
     {
-        internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        public static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 
         /// <summary>
         /// Exceptions thrown by Start, Update or a coroutine; the engine logs them and goes on.
