@@ -60,7 +60,10 @@ public static class Program
                 Click( Find( words[1] ) );
                 break;
             case "type":
-                Find( words[1] ).GetComponent<TMP_InputField>().Type( words.Length > 2 ? words[2].Replace( "\\n", "\n" ) : "" );
+                // The text of an input may bear the input's name (the crossword's corner inputs).
+                Transform named = Find( words[1] ).transform;
+                TMP_InputField field = named.GetComponent<TMP_InputField>() ?? named.parent.GetComponent<TMP_InputField>();
+                field.Type( words.Length > 2 ? words[2].Replace( "\\n", "\n" ) : "" );
                 break;
             case "key":
                 Input.Press( Enum.Parse<KeyCode>( words[1], true ) );
