@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Ascending order puts fewer wins first; ties then go to fewer games, then to higher spread,
+/// Ascending order puts more wins first; ties then go to fewer games, then to higher spread,
 /// average score and rating. Name is the last tie-break.
 /// </summary>
 public class SortPlayer : IComparer<TournamentPlayer>
@@ -10,7 +10,7 @@ public class SortPlayer : IComparer<TournamentPlayer>
     {
         if (x.wins != y.wins)
         {
-            return x.wins.CompareTo(y.wins);
+            return y.wins.CompareTo(x.wins);
         }
         if (x.games != y.games)
         {
