@@ -139,6 +139,7 @@ public class Tilebag : SaveData
     /// </summary>
     public override void LoadStrings( string[] list, int startIndex )
     {
+        Clear();
         for ( int a = startIndex; a < list.Length; a++ )
         {
             AddTileInfoFast( list[a] );
