@@ -85,24 +85,27 @@ public static class Program
 
     /// <summary>
     /// The active object named NAME, or NAME under an object named APP for "APP/NAME". When
-    /// several match, the one drawn last (on top) is taken.
+    /// several match, the one drawn last (on top) is taken, or the Nth (from 0) for "NAME#N", as
+    /// for the clones of a prefab, which share a name.
     /// </summary>
     public static GameObject Find( string path )
     {
-        string[] parts = path.Split( '/' );
-        GameObject found = null;
+        string[] pick = path.Split( '#' );
+        string[] parts = pick[0].Split( '/' );
+        List<GameObject> found = new List<GameObject>();
         foreach ( Transform t in Scene.canvas.GetComponentsInChildren<Transform>() )
         {
             if ( t.name == parts[parts.Length - 1] && ( parts.Length == 1 || Under( t, parts[0] ) ) )
             {
-                found = t.gameObject;
+                found.Add( t.gameObject );
             }
         }
-        if ( found == null )
+        int n = pick.Length > 1 ? int.Parse( pick[1] ) : found.Count - 1;
+        if ( n < 0 || n >= found.Count )
         {
             throw new ArgumentException( "no active object " + path );
         }
-        return found;
+        return found[n];
     }
 
     static bool Under( Transform t, string name )

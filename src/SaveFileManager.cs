@@ -146,8 +146,7 @@ public class SaveFileManager : MonoBehaviour
    }
 
    /// <summary>
-   /// Only a name already in the list has its date taken from the file's write time; a new entry
-   /// keeps the time of discovery.
+   /// Every file found has its date taken from the file's write time.
    /// </summary>
    public void FindFiles()
    {
@@ -160,7 +159,7 @@ public class SaveFileManager : MonoBehaviour
          if (index < 0)
          {
             savefileNames.Add(key);
-            savefiles.Add(new SaveFile(key));
+            savefiles.Add(new SaveFile(key, File.GetLastWriteTime(i)));
          }
          else
          {
