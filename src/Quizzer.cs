@@ -955,11 +955,11 @@ public class Quizzer : App
                             }
                             else
                             {
-                                // result is still negative here after an earlier wrong try on this
+                                // wrongAnswersAnswer is above 0 after an earlier wrong try on this
                                 // anagram, so the answer only counts as correct after a wrong one
                                 // and gives half credit. Reaching the per-answer hint limit makes
                                 // any correct answer uncredited.
-                                if (result >= 0)
+                                if (wrongAnswersAnswer <= 0)
                                 {
                                     if (activeProfile.hintPerAns > 0 && hintsGivenAnswer >= activeProfile.hintPerAns)
                                         result = RESULT_CORRECT_UNCREDITED;
@@ -1338,7 +1338,7 @@ public class Quizzer : App
                 // chosen in the answer stay where they are.
                 int ind = UnityEngine.Random.Range(0, letters.Count);
                 tiles[i].letter = letters[ind];
-                tiles[i].letterText.SetText(tiles[i].letter);
+                tiles[i].Set(tiles[i].letter[0]);
                 letters.RemoveAt(ind);
             }
         }
