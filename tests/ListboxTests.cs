@@ -7,22 +7,11 @@ using Xunit;
 
 public class ListboxTests
 {
-    /// <summary>
-    /// Starts the program again on the same folders, so files written before are found at start.
-    /// </summary>
-    static void Restart(Play p)
-    {
-        PlayerLoop.behaviours.Clear();
-        PlayerLoop.errors.Clear();
-        p.wc = Scene.Build();
-        Program.Frames(60);
-    }
-
     static Play WithListbox(string name, string lines)
     {
         Play p = new Play("Small", Play.WORDS);
         File.WriteAllText(p.data + "/Listboxes/" + name + ".txt", lines);
-        Restart(p);
+        p.Restart();
         return p;
     }
 
@@ -56,7 +45,7 @@ public class ListboxTests
             Lines(p, "/Listboxes/mybox.txt").OrderBy(l => l));
         Assert.Equal("mybox (3)", p.Text("LB_mybox/Label"));
 
-        Restart(p);
+        p.Restart();
         p.Do("click Listboxes");
         Assert.Equal("mybox (3)", p.Text("LB_mybox/Label"));
     }

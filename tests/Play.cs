@@ -30,6 +30,14 @@ public class Play
             Directory.CreateDirectory(data + "/Databases/" + databases[i]);
             File.WriteAllText(data + "/Databases/" + databases[i] + "/words.txt", databases[i + 1]);
         }
+        Restart();
+    }
+
+    /// <summary>
+    /// Starts the program again on the same folders, so files written before are found at start.
+    /// </summary>
+    public void Restart()
+    {
         PlayerLoop.behaviours.Clear();
         PlayerLoop.errors.Clear();
         wc = Scene.Build();

@@ -304,9 +304,8 @@ public class QuizTests
         Assert.False(Shown("PauseScreen"));
         Assert.Equal(new string[] { "Classic", "0_0_1", "1_1_0", "5" }, File.ReadAllLines(p.data + "/Settings/QuizzerSettings.txt"));
 
-        PlayerLoop.behaviours.Clear();
-        WordCrow wc = Scene.Build();
-        Program.Frames(60);
+        p.Restart();
+        WordCrow wc = p.wc;
         Program.Run("click DB_Db");
         wc.QuickQuiz();
         p.Do("wait 1", "click SettingsButton");

@@ -76,14 +76,6 @@ public class SearchTests
         return verdict;
     }
 
-    // The program started again on the same folders.
-    static void Restart(Play p)
-    {
-        PlayerLoop.behaviours.Clear();
-        p.wc = Scene.Build();
-        Program.Frames(60);
-    }
-
     [Fact]
     public void DatabasesLoadWithProgressAndOneIsActive()
     {
@@ -255,7 +247,7 @@ public class SearchTests
         // With no database loaded, an opened listbox is the word source.
         p = new Play();
         File.WriteAllText(p.data + WordCrow.LISTBOXES_FOLDER + "Box.txt", "CARE\nRACE");
-        Restart(p);
+        p.Restart();
         p.Do("click Nest", "click OpenListboxes", "click LB_Box");
         Assert.Equal("CARE RACE", Shown(p));
         p.Do("click Nest", "click OpenWordJudge");
@@ -277,7 +269,7 @@ public class SearchTests
         Assert.Equal(new[] { "ZAX_0_0_0_0_0___" }, File.ReadAllLines(folder + "more.txt"));
         Assert.Contains("CARE_3_2_1_5_7_2024-01-02 10:00_noun_to mind", File.ReadAllLines(folder + "words.txt"));
 
-        Restart(p);
+        p.Restart();
         p.Do("click DB_Small");
         Assert.Equal("CARE", Search(p, DEFINITION, -1, "to mind"));
         p.Do("click W_CARE");
