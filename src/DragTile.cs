@@ -39,17 +39,9 @@ public class DragTile : MonoBehaviour, IPointerDownHandler
 
     public void SetAlpha(float a)
     {
-        Color c = image.color;
-        c.a = a;
-        image.color = c;
-
-        c = letterText.color;
-        c.a = a;
-        letterText.color = c;
-
-        c = numberText.color;
-        c.a = a;
-        numberText.color = c;
+        Utility.SetAlpha(image, a);
+        Utility.SetAlpha(letterText, a);
+        Utility.SetAlpha(numberText, a);
     }
 
     public void OnPointerDown(PointerEventData eventData)

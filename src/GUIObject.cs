@@ -23,18 +23,13 @@ public class GUIObject : MonoBehaviour
 
     public void SetAlpha(float a)
     {
-        Color c;
         for (int i = 0; i < images.Length; i++)
         {
-            c = images[i].color;
-            c.a = a;
-            images[i].color = c;
+            Utility.SetAlpha(images[i], a);
         }
         for (int i = 0; i < texts.Length; i++)
         {
-            c = texts[i].color;
-            c.a = a;
-            texts[i].color = c;
+            Utility.SetAlpha(texts[i], a);
         }
     }
 

@@ -142,11 +142,11 @@ public static class Utility
         return 0.299f * c.r + 0.587f * c.g + 0.114f * c.b >= 0.5f ? Color.black : Color.white;
     }
 
-    public static void SetAlpha(Image image, float a)
+    public static void SetAlpha(Graphic graphic, float a)
     {
-        Color c = image.color;
+        Color c = graphic.color;
         c.a = a;
-        image.color = c;
+        graphic.color = c;
     }
 
     public static KeyCode LetterCharToKeyCode(char c)
