@@ -279,8 +279,7 @@ public class DBManager : App
 
     /// <summary>
     /// Stops at the first box whose input is unusable. A filter whose and is off starts a new
-    /// group; groups are ORed, filters in a group ANDed. With no database active, the active
-    /// listbox's words are searched.
+    /// group; groups are ORed, filters in a group ANDed. The active database is searched.
     /// </summary>
     public IEnumerator SearchCRT()
     {
@@ -303,7 +302,7 @@ public class DBManager : App
                 groups.Add(group);
             }
 
-            // The database search prepares patterns itself; the listbox search does not.
+            // The database search stops preparing patterns once a group is down to one length.
             if (filter.command == SearchFilterCommand.Pattern)
             {
                 Utility.PreparePatternMatch(filter);
@@ -318,12 +317,6 @@ public class DBManager : App
         if (wordCrow.activeDatabase != null)
         {
             yield return wordCrow.FindWordsCRT(wordCrow.activeDatabase, results, groups);
-        }
-        else if (wordCrow.activeListbox != null)
-        {
-            // The list search lowers the running count when done, as the database search expects.
-            wordCrow.searchRunning = 1;
-            yield return wordCrow.FindWordsCRT(wordCrow.activeListbox.words, results, groups);
         }
 
         resumeButton.Active(false);
