@@ -30,8 +30,6 @@ public static partial class Scene
         wc.layerOverlay = Rect( "LayerOverlay", canvas, 1920, 1080 );
         wc.layerFocusedOverlay = Rect( "LayerFocusedOverlay", canvas, 1920, 1080 );
         wc.layerDialog = Rect( "LayerDialog", canvas, 1920, 1080 );
-        wc.landingPageParent = Rect( "LandingPage", canvas );
-        wc.landingPageButtons = new Button[0];
 
         wc.toggleOn = new Sprite( "ToggleOn" );
         wc.toggleOff = new Sprite( "ToggleOff" );
@@ -39,7 +37,6 @@ public static partial class Scene
         wc.wrongIcon = new Sprite( "WrongIcon" );
         wc.skipIcon = new Sprite( "SkipIcon" );
         wc.tileDesigns = new Sprite[] { new Sprite( "Plain" ), new Sprite( "Classic" ) };
-        wc.squareTypes = new Sprite[] { new Sprite( "Square" ) };
 
         wc.squarePrefab = Obj( "Square", prefabs );
         wc.consPrefab = Obj( "Cons", prefabs );

@@ -23,13 +23,9 @@ namespace SimpleFileBrowser
 
         public static bool Success;
         public static string[] Result;
-        static Filter[] filters;
         static string defaultFilter;
 
-        public static void SetFilters(bool showAllFilesFilter, params Filter[] newFilters)
-        {
-            filters = newFilters;
-        }
+        public static void SetFilters(bool showAllFilesFilter, params Filter[] filters) { }
 
         public static void SetDefaultFilter(string extension)
         {

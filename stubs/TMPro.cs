@@ -54,10 +54,7 @@ namespace TMPro
             }
         }
 
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            EventSystem.current?.SetSelectedGameObject(gameObject, eventData);
-        }
+        public void OnPointerClick(PointerEventData eventData) { }
 
         /// <summary>
         /// Stand-in only: what a user typing into the field and leaving it does. Only what the

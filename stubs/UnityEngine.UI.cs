@@ -80,12 +80,8 @@ namespace UnityEngine.EventSystems
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current;
-        public GameObject currentSelectedGameObject;
 
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            currentSelectedGameObject = selected;
-        }
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { }
     }
 }
 

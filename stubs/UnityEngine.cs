@@ -475,7 +475,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
+        None = 0, Backspace = 8, Return = 13,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         F11 = 292
     }
