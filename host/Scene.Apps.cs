@@ -44,6 +44,7 @@ public static partial class Scene
         // images[1] is the toggle that marks the active database.
         GUIObject row = GuiButton( "RowPrefab", t, "", 400, 30 );
         row.images = new Image[] { row.images[0], Img( "Toggle", row.transform, 30, 30 ) };
+        row.images[1].gameObject.SetActive( false );
 
         foreach ( string n in new string[] { "AddFilter", "Search", "QuickQuiz", "Listboxes", "Nest", "Resume" } )
         {

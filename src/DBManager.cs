@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using TMPro;
 
 /// <summary>
@@ -18,7 +17,6 @@ public class DBManager : App
     GUIObject filterView;
     GUIObject choiceList;
     GUIObject rowPrefab;
-    float rowHeight;
 
     GUIObject addButton;
     GUIObject searchButton;
@@ -91,7 +89,6 @@ public class DBManager : App
 
                 case "RowPrefab":
                     rowPrefab = g;
-                    rowHeight = g.rects[0].sizeDelta.y;
                     rowPrefab.Active(false);
                     break;
 
@@ -123,47 +120,6 @@ public class DBManager : App
     }
 
     /// <summary>
-    /// Row i of a list, reused when it exists, else made from the row prefab with a click listener
-    /// that passes its index. Rows stack downward from the top of content.
-    /// </summary>
-    GUIObject Row(List<GUIObject> rows, int i, RectTransform content, UnityAction<int> clicked)
-    {
-        GUIObject g;
-
-        if (i < rows.Count)
-        {
-            g = rows[i];
-        }
-        else
-        {
-            g = Instantiate(rowPrefab, content);
-            rows.Add(g);
-
-            int ind = i;
-            g.buttons[0].onClick.AddListener(() => { clicked(ind); });
-        }
-
-        g.index = i;
-        g.Active(true);
-        g.rects[0].anchoredPosition = new Vector2(0, -rowHeight * i);
-        g.images[1].gameObject.SetActive(false);
-        return g;
-    }
-
-    /// <summary>
-    /// Hides the rows from count on and sizes content to the rows shown.
-    /// </summary>
-    void EndRows(List<GUIObject> rows, int count, RectTransform content)
-    {
-        for (int i = count; i < rows.Count; i++)
-        {
-            rows[i].Active(false);
-        }
-
-        content.sizeDelta = new Vector2(content.sizeDelta.x, rowHeight * count);
-    }
-
-    /// <summary>
     /// A row per database: a click loads an unloaded one, or makes a loaded one active. The active
     /// one shows the toggle-on sprite.
     /// </summary>
@@ -176,14 +132,14 @@ public class DBManager : App
         for (int i = 0; i < dbs.Count; i++)
         {
             db = dbs[i];
-            g = Row(dbRows, i, dbView.rects[1], DBClicked);
+            g = Row(dbRows, rowPrefab, i, dbView.rects[1], DBClicked);
             g.name = "DB_" + db.name;
             g.texts[0].SetText(db.loaded ? db.name : db.name + " (not loaded)");
             g.images[1].gameObject.SetActive(true);
             g.images[1].sprite = db.active ? wordCrow.toggleOn : wordCrow.toggleOff;
         }
 
-        EndRows(dbRows, dbs.Count, dbView.rects[1]);
+        EndRows(dbRows, rowPrefab, dbs.Count, dbView.rects[1]);
     }
 
     public void DBClicked(int ind)
@@ -255,12 +211,12 @@ public class DBManager : App
 
         for (int i = 0; i < choices.Length; i++)
         {
-            GUIObject g = Row(choiceRows, i, choiceList.rects[1], ChoiceClicked);
+            GUIObject g = Row(choiceRows, rowPrefab, i, choiceList.rects[1], ChoiceClicked);
             g.name = "Choice" + i;
             g.texts[0].SetText(choices[i]);
         }
 
-        EndRows(choiceRows, choices.Length, choiceList.rects[1]);
+        EndRows(choiceRows, rowPrefab, choices.Length, choiceList.rects[1]);
     }
 
     public void ChoiceClicked(int ind)
@@ -349,12 +305,12 @@ public class DBManager : App
 
         for (int i = 0; i < count; i++)
         {
-            GUIObject g = Row(wordRows, i, wordView.rects[1], WordClicked);
+            GUIObject g = Row(wordRows, rowPrefab, i, wordView.rects[1], WordClicked);
             g.name = "W_" + words[i].word;
             g.texts[0].SetText(words[i].word);
         }
 
-        EndRows(wordRows, count, wordView.rects[1]);
+        EndRows(wordRows, rowPrefab, count, wordView.rects[1]);
     }
 
     public void WordClicked(int ind)

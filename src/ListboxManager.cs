@@ -13,7 +13,6 @@ public class ListboxManager : App
     GUIObject listView;
     GUIObject rowPrefab;
     GUIObject backButton;
-    float rowHeight;
 
     TMP_InputField nameInput;
 
@@ -56,7 +55,6 @@ public class ListboxManager : App
 
                 case "RowPrefab":
                     rowPrefab = g;
-                    rowHeight = g.rects[0].sizeDelta.y;
                     rowPrefab.Active(false);
                     break;
 
@@ -90,36 +88,14 @@ public class ListboxManager : App
 
     public void SyncListboxes()
     {
-        GUIObject g;
-
         for (int i = 0; i < listboxes.Count; i++)
         {
-            if (i < rows.Count)
-            {
-                g = rows[i];
-            }
-            else
-            {
-                g = Instantiate(rowPrefab, listView.rects[1]);
-                rows.Add(g);
-
-                int ind = i;
-                g.buttons[0].onClick.AddListener(() => { OpenListbox(ind); });
-            }
-
-            g.index = i;
-            g.Active(true);
+            GUIObject g = Row(rows, rowPrefab, i, listView.rects[1], OpenListbox);
             g.name = "LB_" + listboxes[i].name;
             g.texts[0].SetText(listboxes[i].name + " (" + listboxes[i].words.Count + ")");
-            g.rects[0].anchoredPosition = new Vector2(0, -rowHeight * i);
         }
 
-        for (int i = listboxes.Count; i < rows.Count; i++)
-        {
-            rows[i].Active(false);
-        }
-
-        listView.rects[1].sizeDelta = new Vector2(listView.rects[1].sizeDelta.x, rowHeight * listboxes.Count);
+        EndRows(rows, rowPrefab, listboxes.Count, listView.rects[1]);
     }
 
     public void OpenListbox(int ind)
