@@ -61,6 +61,15 @@ public class DBManager : App
         SyncDBList();
     }
 
+    /// <summary>
+    /// Resume shows only while a quiz's words are shown through ViewQuiz.
+    /// </summary>
+    public override void StartupCall()
+    {
+        base.StartupCall();
+        resumeButton.Active(false);
+    }
+
     public override void AssignObjects()
     {
         GUIObject g;

@@ -13,8 +13,13 @@ public class Quiz
     public List<string> answeredStrings = new List<string>();
     List<Question> unasked = new List<Question>();
 
+    /// <summary>
+    /// An alphagram already asked adds nothing.
+    /// </summary>
     public void AddQuestion(Alphagram alpha)
     {
+        if (questions.Exists(q => q.alpha == alpha))
+            return;
         questions.Add(new Question(alpha));
         numQuestions++;
     }

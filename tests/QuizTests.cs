@@ -61,6 +61,14 @@ public class QuizTests
     }
 
     /// <summary>
+    /// The rack's letters in order: the question's alphagram.
+    /// </summary>
+    static string Letters(WordCrow wc)
+    {
+        return string.Concat(Rack(wc).Select(t => t.letter).OrderBy(c => c));
+    }
+
+    /// <summary>
     /// The history bars shown, newest first.
     /// </summary>
     static List<GUIObject> History(Play p)
@@ -81,8 +89,9 @@ public class QuizTests
     public void QuickQuizAsksTheShownWordsTheListboxOrTheWholeDatabase()
     {
         Play p = Start(ACER);
+        // Three words of one alphagram make one question.
         p.Do("click QuickQuiz");
-        Assert.Equal("1/3", p.Text("QuestionNumber/Text"));
+        Assert.Equal("1/1", p.Text("QuestionNumber/Text"));
         Assert.Equal("Anagrams: 0 / 3", p.Text("NumAnagrams/Text"));
         Assert.Equal("ACER", string.Concat(Rack(p.wc).Select(t => t.letter)));
 
@@ -122,7 +131,7 @@ public class QuizTests
         for (int i = 0; i < 4; i++)
         {
             p.Do("click ShuffleButton");
-            Assert.Equal("ACER", string.Concat(Rack(p.wc).Select(t => t.letter).OrderBy(c => c)));
+            Assert.Equal("ACER", Letters(p.wc));
             Assert.All(Rack(p.wc), t => Assert.Equal(Utility.LetterValue(t.letter[0]).ToString(), t.numberText.text));
         }
         Assert.Equal("R", Rack(p.wc).Single(t => t.selected).letter);
@@ -131,17 +140,11 @@ public class QuizTests
         Assert.Equal("Anagrams: 2 / 3", p.Text("NumAnagrams/Text"));
         Assert.Equal(new string[] { "RACE", "CARE" }, History(p).Select(g => g.texts[0].text));
         p.Do("click SkipButton", "wait 2");
-        // Two of three full credits: the first question is wrong.
-        Assert.Equal("1", p.Text("Wrong/Text"));
-        Assert.Equal("2/3", p.Text("QuestionNumber/Text"));
-
-        p.Do("click CorrectAllButton", "wait 8");
-        Assert.Equal("1", p.Text("Correct/Text"));
-        p.Do("click WrongAllButton", "wait 8");
-        Assert.Equal("2", p.Text("QuizComplete/Wrong"));
+        // Two of three full credits: the question is wrong.
+        Assert.Equal("1", p.Text("QuizComplete/Wrong"));
         Assert.Equal("1", p.Text("QuizComplete/Skips"));
         Word acre = p.wc.activeDatabase.FindWord("ACRE");
-        Assert.Equal(new int[] { 3, 1, 1 }, new int[] { acre.quizzed, acre.correct, acre.wrong });
+        Assert.Equal(new int[] { 1, 0, 0 }, new int[] { acre.quizzed, acre.correct, acre.wrong });
     }
 
     [Fact]
@@ -211,8 +214,9 @@ public class QuizTests
     [InlineData("time", "Oops, Quiz Over. Ran Outta Time...")]
     public void TheQuizEndsOnTheCompleteScreen(string how, string header)
     {
-        Play p = Start(ACER);
-        QuizSettingsProfile prof = Profile(p, 3);
+        // All five words drawn make three questions.
+        Play p = Start(ACER + "\nQI\nZA");
+        QuizSettingsProfile prof = Profile(p, 5);
         prof.wrongPerQuiz = 1;
         prof.totalTime = how == "time" ? 1 : 0;
         Run(p, prof);
@@ -222,16 +226,18 @@ public class QuizTests
                 p.Do("click WrongAllButton", "wait 8", "click WrongAllButton", "wait 8", "click CorrectAllButton", "wait 8");
                 Assert.Equal("2", p.Text("QuizComplete/Wrong"));
                 Assert.Equal("1", p.Text("QuizComplete/Correct"));
-                Assert.Equal(9, p.Text("WordColumn/WordColumn").Split('\n').Length);
+                Assert.Equal(5, p.Text("WordColumn/WordColumn").Split('\n').Length);
                 break;
             case "back":
                 p.Do("click BackButton");
                 break;
             case "wrong":
-                Type(p, "ACER");
-                Type(p, "ACER");
+                // The alphagram is no word of these: two wrongs, then the next question is lost.
+                string rack = Letters(p.wc);
+                Type(p, rack);
+                Type(p, rack);
                 p.Do("click SkipAllButton", "wait 8");
-                Assert.Equal("3", p.Text("QuizComplete/Skips"));
+                Assert.Equal(rack == "ACER" ? "3" : "1", p.Text("QuizComplete/Skips"));
                 break;
             case "time":
                 p.Do("wait 61");
@@ -266,9 +272,11 @@ public class QuizTests
     [Fact]
     public void RepeatRegenerateViewWordsAndBack()
     {
-        Play p = Start(ACER);
+        // Each word is its own alphagram, so the rack spells it.
+        Play p = Start("AB\nEH\nOX");
         Run(p, Profile(p, 2));
-        p.Do("key C", "key A", "key R", "key E", "wait 2", "click BackButton", "click Repeat");
+        Type(p, Letters(p.wc));
+        p.Do("click BackButton", "click Repeat");
         Assert.False(Shown("QuizHeader"));
         Assert.Equal("1/2", p.Text("QuestionNumber/Text"));
 
@@ -280,13 +288,15 @@ public class QuizTests
         p.Do("click BackButton", "click Regenerate", "click Refresh", "wait 1");
         Assert.Equal("1/2", p.Text("QuestionNumber/Text"));
 
-        Type(p, "CARE");
+        string word = Letters(p.wc);
+        Type(p, word);
         p.Do("click BackButton", "click ViewWords");
         Assert.Equal("1 word", p.Text("DBManager/WordView/Count"));
-        Assert.True(Shown("DBManager/W_CARE"));
+        Assert.True(Shown("DBManager/W_" + word));
         p.Do("click Resume", "click QuizComplete/Back");
         Assert.False(Shown("Quizzer"));
         Assert.True(Shown("LayerFocusedApp/DBManager"));
+        Assert.False(Shown("DBManager/Resume"));
     }
 
     [Fact]
