@@ -244,7 +244,8 @@ public class DBManager : App
 
     /// <summary>
     /// Stops at the first box whose input is unusable. A filter whose and is off starts a new
-    /// group; groups are ORed, filters in a group ANDed. The active database is searched.
+    /// group; groups are ORed, filters in a group ANDed. The listbox that is the word source is
+    /// searched, else the active database.
     /// </summary>
     public IEnumerator SearchCRT()
     {
@@ -279,7 +280,13 @@ public class DBManager : App
         List<Word> results = new List<Word>();
         wordView.texts[0].SetText("Searching...");
 
-        if (wordCrow.activeDatabase != null)
+        if (wordCrow.activeListbox != null)
+        {
+            // The list search lowers searchRunning when done, as a child search does.
+            wordCrow.searchRunning++;
+            yield return wordCrow.FindWordsCRT(wordCrow.activeListbox.words, results, groups);
+        }
+        else if (wordCrow.activeDatabase != null)
         {
             yield return wordCrow.FindWordsCRT(wordCrow.activeDatabase, results, groups);
         }

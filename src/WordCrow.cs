@@ -512,13 +512,12 @@ public class WordCrow : MonoBehaviour
 
     public void DictionaryEdited()
     {
-        // The database has priority here. UpdateWord and SaveListboxOrDB give the listbox priority
-        // instead, so the choice differs between these paths.
-        if (activeDatabase != null) {
-            SaveDB();
-        }
-        else if (activeListbox != null) {
+        // The listbox has priority here, as in UpdateWord and SaveListboxOrDB.
+        if (activeListbox != null) {
             SaveListbox();
+        }
+        else if (activeDatabase != null) {
+            SaveDB();
         }
     }
 

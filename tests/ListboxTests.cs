@@ -161,11 +161,10 @@ public class ListboxTests
     public void TheQuizWordsAreTheShownOnesElseTheListboxBeforeTheDatabase()
     {
         Play p = new Play("Small", Play.WORDS);
-        p.Do("click DB_Small");
+        p.Do("click DB_Small", "click AddFilter", "type Filter0/Input care", "click Search");
         Listbox box = new Listbox("two", Words("CARE", "XYZ"));
-        p.wc.ViewListbox(box);
+        p.wc.SetActiveListbox(box);
 
-        p.Do("click AddFilter", "type Filter0/Input care", "click Search");
         Run(p, p.wc.UpdateActiveWordListCRT());
         Assert.Equal(3, p.wc.activeWordList.Count);
         Assert.Same(p.wc.activeDatabase.FindWord("CARE"), p.wc.activeWordList.Find(w => w.word == "CARE"));
@@ -180,26 +179,36 @@ public class ListboxTests
     }
 
     [Fact]
-    public void EditsSaveTheDatabaseFirstButWordUpdatesGoToTheListboxFirst()
+    public void ASearchWithAListboxOpenRunsOnItsWordsUntilADatabaseIsClicked()
+    {
+        Play p = WithListbox("two", "CARE\nXYZ\n");
+        p.Do("click DB_Small", "click Listboxes", "click LB_two", "click AddFilter", "type Filter0/Input care", "click Search");
+        Assert.Equal("1 word", p.Text("WordView/Count"));
+        Assert.Same(p.wc.activeListbox.FindWord("CARE"), p.wc.dbManager.ActiveWordList()[0]);
+
+        p.Do("click DB_Small", "click Search");
+        Assert.Equal("3 words", p.Text("WordView/Count"));
+    }
+
+    [Fact]
+    public void EditsAndWordUpdatesGoToTheListboxFirst()
     {
         Play p = new Play("Small", Play.WORDS);
         p.Do("click DB_Small");
         WordDB db = p.wc.activeDatabase;
         Listbox box = new Listbox("b", Words("CARE", "RACE"));
         p.wc.ViewListbox(box);
-        string boxFile = p.data + "/Listboxes/b.txt";
+        string boxFile = "/Listboxes/b.txt";
 
-        box.FindWord("CARE").definition = "heed";
-        p.wc.DictionaryEdited();
-        p.Do("wait 1");
-        Assert.Contains("CARE_0_0_0_0_0___", Lines(p, "/Databases/Small/words.txt"));
-        Assert.False(File.Exists(boxFile));
+        // The database stays set, but the listbox is the word source.
+        p.Do("click W_CARE", "type WordViewer/Definition heed");
+        Assert.Contains("CARE_0_0_0_0_0___heed", Lines(p, boxFile));
 
         p.wc.UpdateWord(new Word("CARE_5_3_2_0_0_x__"), true);
         p.Do("wait 1");
         Assert.Equal(5, box.FindWord("CARE").quizzed);
         Assert.Equal(0, db.FindWord("CARE").quizzed);
-        Assert.Contains("CARE_5_3_2_0_0_x__heed", Lines(p, "/Listboxes/b.txt"));
+        Assert.Contains("CARE_5_3_2_0_0_x__heed", Lines(p, boxFile));
 
         // A quiz on the database's words also updates the listbox's copy.
         db.FindWord("RACE").Answer(false, box);
@@ -211,12 +220,5 @@ public class ListboxTests
         Assert.Equal(7, db.FindWord("CARE").quizzed);
         Assert.Equal(5, box.FindWord("CARE").quizzed);
         Assert.Contains("CARE_7_3_4_0_0_y__", Lines(p, "/Databases/Small/words.txt"));
-
-        p.wc.SetActiveDB(-1);
-        p.wc.ViewListbox(box);
-        box.FindWord("RACE").definition = "a contest";
-        p.wc.DictionaryEdited();
-        p.Do("wait 1");
-        Assert.Contains("RACE_1_0_1_0_0_" + box.FindWord("RACE").lastString + "__a contest", Lines(p, "/Listboxes/b.txt"));
     }
 }
