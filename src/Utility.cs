@@ -22,14 +22,15 @@ public static class Utility
     }
 
     /// <summary>
-    /// True when a holds every letter of b, counting repeats: "BANANA" contains "NAN".
+    /// True when a holds every letter of b, counting repeats: "BANANA" contains "NAN". Up to
+    /// blanks letters of b may be missing from a: "CAR" with one blank contains "EAR".
     /// </summary>
-    public static bool Contains(string a, string b)
+    public static bool Contains(string a, string b, int blanks = 0)
     {
         List<char> pool = new List<char>(a);
         foreach (char c in b)
         {
-            if (!pool.Remove(c))
+            if (!pool.Remove(c) && --blanks < 0)
                 return false;
         }
         return true;

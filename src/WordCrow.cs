@@ -1016,7 +1016,7 @@ public class WordCrow : MonoBehaviour
                                 break;
                             case SearchFilterCommand.Subanagram:
                                 if (testFilter.wildcards > 0) {
-                                    testBool = Utility.Contains(currentWord.word, testFilter.inputWithoutWildcards);
+                                    testBool = Utility.Contains(testFilter.inputWithoutWildcards, currentWord.word, testFilter.wildcards);
                                 }
                                 else {
                                     testBool = Utility.Contains(testFilter.input, currentWord.word);

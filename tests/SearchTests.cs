@@ -147,6 +147,7 @@ public class SearchTests
         {
             (ANAGRAM, -1, "car?", "ACRE CARE CARS RACE SCAR"),
             (SUBANAGRAM, -1, "race", "ACRE ARC ARE CAR CARE EAR ERA RACE"),
+            (SUBANAGRAM, -1, "car?", "AA AB ACRE ARC ARE CAR CARE CARS EAR ERA RACE SCAR ZA"),
             (PATTERN, -1, "?a*s", "CARES CARS EARS RACES"),
             (PATTERN, -1, "*c?r*", "CAR CARE CARES CARS SCAR SCARE"),
             (CONTAINS, -1, "zz", "JAZZ"),
