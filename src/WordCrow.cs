@@ -289,7 +289,7 @@ public class WordCrow : MonoBehaviour
 
     /// <summary>
     /// This mirrors the two-level layout of CopyFiles. Directory.Delete without recursion throws if
-    /// a top folder still holds files directly, or if anything lies deeper.
+    /// anything lies deeper.
     /// </summary>
     public void DeleteFiles(string fromPath)
     {
@@ -305,6 +305,7 @@ public class WordCrow : MonoBehaviour
                 foreach (string file in files) { File.Delete(file); }
                 Directory.Delete(midLevelDirs[m]);
             }
+            foreach (string file in Directory.GetFiles(topLevelDirs[t])) { File.Delete(file); }
             Directory.Delete(topLevelDirs[t]);
         }
     }
@@ -337,8 +338,7 @@ public class WordCrow : MonoBehaviour
 
     /// <summary>
     /// Only two directory levels below fromPath are copied, meaning top folders and their direct
-    /// subfolders. Files lying directly in fromPath or in a top folder are not copied, and neither
-    /// are deeper folders.
+    /// subfolders. Files lying directly in fromPath are not copied, and neither are deeper folders.
     /// </summary>
     public void CopyFiles(string fromPath, string toPath)
     {
@@ -354,6 +354,9 @@ public class WordCrow : MonoBehaviour
             // appears later in the path would be replaced there too.
             toPath1 = topLevelDirs[t].Replace(fromPath, toPath);
             if (!Directory.Exists(toPath1)) { Directory.CreateDirectory(toPath1); }
+            foreach (string file in Directory.GetFiles(topLevelDirs[t])) {
+                File.WriteAllLines(file.Replace(fromPath, toPath), File.ReadAllLines(file));
+            }
             midLevelDirs = Directory.GetDirectories(topLevelDirs[t]);
 
             for (int m = 0; m < midLevelDirs.Length; m++) {

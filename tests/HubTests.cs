@@ -84,15 +84,20 @@ public class HubTests
     }
 
     [Fact]
-    public void StartBacksUpTheDatabasesAndRestoreBringsThemBack()
+    public void StartBacksUpTheDatabasesAndTheTopFoldersFilesAndRestoreBringsThemBack()
     {
         Play p = new Play("Small", Play.WORDS);
+        File.WriteAllText(p.data + "/Tilebags/Bag.txt", "A_1_9");
+        p.Restart();
         string cache = Application.temporaryCachePath;
         Assert.Equal(Play.WORDS.Split('\n'), File.ReadAllLines(cache + "/Databases/Small/words.txt"));
+        Assert.Equal("A_1_9\n", File.ReadAllText(cache + "/Tilebags/Bag.txt"));
 
         File.WriteAllText(p.data + "/Databases/Small/words.txt", "CHANGED");
+        File.WriteAllText(p.data + "/Tilebags/Bag.txt", "B_3_2");
         p.wc.RestoreFiles();
         Assert.Equal(Play.WORDS.Split('\n'), File.ReadAllLines(p.data + "/Databases/Small/words.txt"));
+        Assert.Equal("A_1_9\n", File.ReadAllText(p.data + "/Tilebags/Bag.txt"));
 
         p.wc.DeleteBackup();
         Assert.Empty(Directory.GetDirectories(cache));
@@ -101,13 +106,12 @@ public class HubTests
     }
 
     [Fact]
-    public void CopyFilesTakesOnlyTheFilesOfTheSecondLevel()
+    public void CopyFilesSkipsTheRootFilesAndDeeperFolders()
     {
         Play p = new Play("Small", Play.WORDS);
         string cache = Application.temporaryCachePath;
         Directory.CreateDirectory(p.data + "/Databases/Small/Deep");
         File.WriteAllText(p.data + "/Databases/Small/Deep/deep.txt", "AA");
-        File.WriteAllText(p.data + "/Tilebags/Bag.txt", "A_1_9");
         File.WriteAllText(p.data + "/root.txt", "AA");
         Directory.CreateDirectory(p.data + "/Databases/Big");
         File.WriteAllText(p.data + "/Databases/Big/a.txt", "AA\r\nAB");
@@ -117,7 +121,6 @@ public class HubTests
         Assert.Equal("AA\nAB\n", File.ReadAllText(cache + "/Databases/Big/a.txt"));
         Assert.Equal("QI\n", File.ReadAllText(cache + "/Databases/Big/b.txt"));
         Assert.False(Directory.Exists(cache + "/Databases/Small/Deep"));
-        Assert.False(File.Exists(cache + "/Tilebags/Bag.txt"));
         Assert.False(File.Exists(cache + "/root.txt"));
     }
 
