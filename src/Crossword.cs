@@ -295,6 +295,7 @@ public class Crossword : App
                 activeCrossword.squares[i, j].Clear(Color.white, Color.black);
             }
         }
+        SyncSquare();
     }
         
     public void TakeScreenshot()
@@ -728,6 +729,7 @@ public class Crossword : App
         file.data.LoadStrings(lines);
         activeCrossword = new CrosswordPuzzle((CrosswordPuzzle)file.data);
         SyncCrossword();
+        SyncSizeInputs();
     }
 
     /// <summary>

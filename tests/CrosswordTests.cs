@@ -106,6 +106,10 @@ public class CrosswordTests
         p.Do("type SquareEditingBox/SW 9", "click Clear", "click Save");
         Assert.All(Squares(), s => Assert.Equal("||||", Texts(s)));
         Assert.All(File.ReadLines(file).Skip(1), l => Assert.Equal("_____1,1,1_0,0,0", l));
+        // The inputs are emptied too, so an edit writes only what is typed.
+        Assert.All(new[] { "NE", "NW", "SE", "SW", "C" }.Select(Input), t => Assert.Equal("", t));
+        p.Do("type SquareEditingBox/SE 3");
+        Assert.Equal("|3|||", Texts(Square(2, 2)));
     }
 
     [Fact]
@@ -180,8 +184,9 @@ public class CrosswordTests
         Assert.Equal("15_15", File.ReadLines(file).First());
         Assert.Contains("SavefileBox(Clone)/Name: cw", p.Show());
 
-        p.Do("click Clear", "type ManagerInput cw", "click ManagerLoad");
+        p.Do("type Columns 3", "type Rows 2", "click Resize", "type ManagerInput cw", "click ManagerLoad");
         Assert.Equal("W", Square(14, 14).texts[Crossword.CENTER].text);
+        Assert.Equal(("15", "15"), (Field("Columns"), Field("Rows")));
 
         p.Do("click ManagerDelete");
         Assert.False(File.Exists(file));
@@ -264,7 +269,7 @@ public class CrosswordTests
     public void PuzzleSaveLinesRoundTrip()
     {
         CrosswordPuzzle c = new CrosswordPuzzle(2, 3);
-        c.squares[0, 1].texts = new[] { "a", "b", "c", "d", "e" };
+        c.squares[0, 1].texts = new[] { "a_", "b", "c", "d", "e" };
         c.squares[1, 2].SetColor(new Color(0.1f, 10 / 255f, 1 / 3f));
         string[] lines = c.SaveStringsArray();
         Assert.Equal(7, lines.Length);
