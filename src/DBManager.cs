@@ -54,7 +54,6 @@ public class DBManager : App
         resumeButton.buttons[0].onClick.AddListener(() => { wordCrow.ResumeQuiz(); });
         choiceList.buttons[0].onClick.AddListener(() => { choiceList.Active(false); });
 
-        resumeButton.Active(false);
         choiceList.Active(false);
         wordView.texts[0].SetText("");
 
@@ -297,7 +296,6 @@ public class DBManager : App
 
     public void ViewBox(Listbox box)
     {
-        resumeButton.Active(false);
         ShowWords(box.words, true);
     }
 
