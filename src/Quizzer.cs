@@ -1318,7 +1318,7 @@ public class Quizzer : App
         SetAnswerWord("");
     }
 
-    //Shuffle the letters of all tiles that aren't selected
+    //Shuffle the letters of all shown tiles that aren't selected
     public void ShuffleTiles()
     {
         //Make a list of unselected letters
@@ -1326,16 +1326,16 @@ public class Quizzer : App
         int i;
         for (i = 0; i < tiles.Count; i++)
         {
-            if (!tiles[i].selected)
+            if (!tiles[i].selected && tiles[i].gameObject.activeSelf)
                 letters.Add(tiles[i].letter);
         }
         //Plop 'em down
         for (i = 0; i < tiles.Count; i++)
         {
-            if (!tiles[i].selected)
+            if (!tiles[i].selected && tiles[i].gameObject.activeSelf)
             {
-                // Unselected tiles trade letters only with each other, so the letters already
-                // chosen in the answer stay where they are.
+                // Unselected shown tiles trade letters only with each other, so the letters
+                // already chosen in the answer stay where they are.
                 int ind = UnityEngine.Random.Range(0, letters.Count);
                 tiles[i].letter = letters[ind];
                 tiles[i].Set(tiles[i].letter[0]);
@@ -1898,7 +1898,7 @@ public class Quizzer : App
             {
                 for (i = 0; i < tiles.Count; i++)
                 {
-                    if (tiles[i].letter[0] == c && !tiles[i].selected)
+                    if (tiles[i].letter[0] == c && !tiles[i].selected && tiles[i].gameObject.activeSelf)
                     {
                         TileDown(tiles[i]);
                         break;

@@ -328,6 +328,22 @@ public class QuizTests
     }
 
     [Fact]
+    public void TilesHiddenAfterALongerWordTakeNoKeyAndNoShuffle()
+    {
+        Play p = Start("SCARE\nARE");
+        p.Do("click AddFilter", "type Filter0/Input scare", "click Search", "click QuickQuiz");
+        Type(p, "SCARE");
+        p.Do("click QuizComplete/Back", "type Filter0/Input are", "click Search", "click QuickQuiz", "click RecallButton", "key R", "key R");
+        Assert.Equal("R", p.Text("AnswerArea/Text"));
+        p.Do("click RecallButton");
+        for (int i = 0; i < 4; i++)
+        {
+            p.Do("click ShuffleButton");
+            Assert.Equal("AER", Letters(p.wc));
+        }
+    }
+
+    [Fact]
     public void RandomQuestionRunsDryAndPrepareRefillsIt()
     {
         Quiz quiz = new Quiz();
