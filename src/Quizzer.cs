@@ -317,12 +317,13 @@ public class Quizzer : App
     public void LoadSettings()
     {
         // Lines are read in the same order SaveSettings writes them: design name, tile color,
-        // letter color, hangtime. If any line fails, the method returns before SyncSettings runs.
+        // letter color, hangtime. If a line fails, the error is logged, the file is closed and the
+        // values read before it are shown.
         if (File.Exists(settingsFilepath))
         {
             try
             {
-                StreamReader sr = File.OpenText(settingsFilepath);
+                using StreamReader sr = File.OpenText(settingsFilepath);
 
                 tileDesign = wordCrow.FindTileDesign(sr.ReadLine());
                 tileColor = Utility.StringToColor(sr.ReadLine());
@@ -331,7 +332,7 @@ public class Quizzer : App
 
                 sr.Close();
             }
-            catch { return; }
+            catch (System.Exception e) { Debug.Log(e.Message); }
         }
         SyncSettings();
     }

@@ -325,6 +325,17 @@ public class QuizTests
         Assert.Equal("0", Program.Find("TileColor").GetComponent<ColorPicker>().G.text);
         Assert.Equal("0", Program.Find("LetterColor").GetComponent<ColorPicker>().B.text);
         Assert.Equal("5", p.Text("HangtimeSetting/Input/Text"));
+
+        // A line that fails to read closes the file and shows the lines read before it.
+        string file = p.data + "/Settings/QuizzerSettings.txt";
+        File.WriteAllLines(file, new string[] { "Classic", "0_0_1", "1_1_0", "slow" });
+        p.Restart();
+        Program.Run("click DB_Db");
+        p.wc.QuickQuiz();
+        p.Do("wait 1", "click SettingsButton");
+        Assert.Equal("0", Program.Find("TileColor").GetComponent<ColorPicker>().G.text);
+        Assert.Equal("1", p.Text("HangtimeSetting/Input/Text"));
+        File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
     }
 
     [Fact]
