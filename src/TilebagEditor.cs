@@ -105,9 +105,9 @@ public class TilebagEditor : App
 
     public void AddTileInfo()
     {
-        // A letter already in tileLetters is not added again. Either way the view is resynced,
+        // A letter already in the bag is not added again. Either way the view is resynced,
         // which also resets boxes that were edited.
-        if ( tileLetters.IndexOf( tileAdditionInfo.letterInput.text ) < 0 )
+        if ( activeTilebag.tileLetters.IndexOf( tileAdditionInfo.letterInput.text ) < 0 )
         {
             activeTilebag.AddTileInfo( tileAdditionInfo );
         }

@@ -62,6 +62,9 @@ public class TilebagTests
 
         p.Do("click Add", "type TileAddBox/Letters q_u", "type TileAddBox/Value 10", "type TileAddBox/Amount 1", "click Add");
         Assert.Equal("A_1_9 QU_10_1", Shown());
+        // A letter already in the bag is not added again.
+        p.Do("type TileAddBox/Letters a", "type TileAddBox/Value 5", "click Add");
+        Assert.Equal("A_1_9 QU_10_1", Shown());
 
         // The last drawn box is QU's: its refused amount and emptied letters come back.
         p.Do("type TileView/Amount 0", "type TileView/Letters ", "type TileView/Value 8");
