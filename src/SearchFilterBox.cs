@@ -105,10 +105,13 @@ public class SearchFilterBox : MonoBehaviour
             return false;
          }
 
-         // Integer content type blocks letters, but a lone "-" or an over-large number still makes
-         // int.Parse throw.
-         int left = int.Parse(dualInputLeft.text);
-         int right = int.Parse(dualInputRight.text);
+         // Integer content type blocks letters, but a lone "-" or an over-large number is no
+         // number, so it is refused.
+         if (!int.TryParse(dualInputLeft.text, out int left) || !int.TryParse(dualInputRight.text, out int right))
+         {
+            warningText.SetText(rangeMessage);
+            return false;
+         }
 
          if (left < 0 || right < 0)
          {
@@ -144,7 +147,12 @@ public class SearchFilterBox : MonoBehaviour
          // Content type, set in SetCommand, decides between numeric and text input.
          if(singleInput.contentType == TMP_InputField.ContentType.IntegerNumber)
          {
-            int num = int.Parse(singleInput.text);
+            // Letters kept from a text command, a lone "-" or an over-large number are refused.
+            if (!int.TryParse(singleInput.text, out int num))
+            {
+               warningText.SetText(rangeMessage);
+               return false;
+            }
 
             if (num < 0)
             {
