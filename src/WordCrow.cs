@@ -1115,6 +1115,7 @@ public class WordCrow : MonoBehaviour
                                     System.StringComparison.OrdinalIgnoreCase);
                                 break;
                         }
+                        if (testFilter.useNumber && testInt < 0) { testBool = false; }
                         if (testInt >= 0) {
                             testBool = false;
                             switch (testFilter.opcode) {

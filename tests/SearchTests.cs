@@ -114,6 +114,8 @@ public class SearchTests
         Assert.Equal(("Input cannot be empty.", ""), (p.Text("Filter0/Warning"), p.Text("WordView/Count")));
         p.Do("type Filter0/Input -3", "click Search");
         Assert.Equal(("Input cannot be negative.", ""), (p.Text("Filter0/Warning"), p.Text("WordView/Count")));
+        p.Do("type Filter0/Input -", "click Search");
+        Assert.Equal(("Invalid range", ""), (p.Text("Filter0/Warning"), p.Text("WordView/Count")));
         p.Do("type Filter0/Input 4", "click Search");
         Assert.Equal("ACRES CARES RACES SCARE", Shown(p));
 
@@ -124,6 +126,8 @@ public class SearchTests
         Assert.Equal(Sorted(ALL.Where(w => w.Length >= 3).ToArray()), Shown(p));
         p.Do("type Filter0/Right -5", "click Search");
         Assert.Equal("Input cannot be negative.", p.Text("Filter0/Warning"));
+        p.Do("type Filter0/Right -", "click Search");
+        Assert.Equal("Invalid range", p.Text("Filter0/Warning"));
 
         // A text command hides the operator; the anagram input is shown as its alphagram.
         Set(p, 0, ANAGRAM, -1, "race");
@@ -176,6 +180,11 @@ public class SearchTests
         {
             Assert.True(k.words == Search(p, k.c, k.op, k.input), k + ": " + Shown(p));
         }
+
+        // A negative figure fails a number filter, whatever the operator.
+        p = new Play("Neg", "CARE_1_1_0_-2_1_2024_noun_x\nRACE_1_1_0_3_1_2024_verb_y");
+        p.Do("click DB_Neg");
+        Assert.Equal("RACE", Search(p, SCORE, LT, "5"));
     }
 
     [Fact]
