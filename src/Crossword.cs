@@ -142,7 +142,7 @@ public class Crossword : App
 
     /// <summary>
     /// Reuses existing square objects where the old and new grids overlap and creates the rest.
-    /// Squares outside the new size stay hidden rather than destroyed.
+    /// Squares outside the new size are destroyed.
     /// </summary>
     public void SyncCrossword()
     {
@@ -152,6 +152,7 @@ public class Crossword : App
             for(int j = 0; j < cwRows; j++)
             {
                 crosswordSquares[i, j].Active(false);
+                if (i >= activeCrossword.columns || j >= activeCrossword.rows) Destroy(crosswordSquares[i, j].gameObject);
             }
         }
         for (int i = 0; i < activeCrossword.columns; i++)
@@ -354,6 +355,7 @@ public class Crossword : App
         yield return null;
 
         byte[] bytes = newTex.EncodeToPNG();
+        Destroy(newTex);
         yield return null;
 
         // Changes the image filter for the file dialog; the text filter is restored afterwards.

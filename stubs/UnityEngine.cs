@@ -48,6 +48,19 @@ namespace UnityEngine
             return (T)map[original];
         }
 
+        /// <summary>
+        /// A GameObject is deactivated and taken out of its parent, so nothing finds or runs it
+        /// again; anything else holds no engine memory here and is left to the collector.
+        /// </summary>
+        public static void Destroy(Object obj)
+        {
+            if (obj is GameObject g)
+            {
+                g.SetActive(false);
+                g.transform.SetParent(null);
+            }
+        }
+
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
             GameObject copy = new GameObject(source.name);
