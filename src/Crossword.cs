@@ -735,7 +735,7 @@ public class Crossword : App
     }
 
     /// <summary>
-    /// An empty field is taken as 0, and text that is not a number makes int.Parse throw. The grid
+    /// An empty field, or one that is not a number, is taken as 0. The grid
     /// is only rebuilt when Resize reports a change; the inputs always show the size that results.
     /// </summary>
     public void ResizeGrid()
@@ -744,8 +744,8 @@ public class Crossword : App
         string heightStr = sizeRowInput.text;
         int width = 0;
         int height = 0;
-        if (widthStr.Length > 0) width = int.Parse(widthStr);
-        if (heightStr.Length > 0) height = int.Parse(heightStr);
+        if (widthStr.Length > 0) int.TryParse(widthStr, out width);
+        if (heightStr.Length > 0) int.TryParse(heightStr, out height);
         activeCrossword.newCols = width;
         activeCrossword.newRows = height;
         if (activeCrossword.Resize()) {

@@ -429,8 +429,9 @@ public class Quizzer : App
     public void HangtimeChanged()
     {
         // Clamped to 0.1–5 seconds because it sets the fade rate in CorrectResultCRT. Text that is
-        // not a number throws here.
-        float newTime = float.Parse(hangtimeInput.text);
+        // not a number keeps the current hangtime.
+        if (!float.TryParse(hangtimeInput.text, out float newTime))
+            newTime = hangtime;
         if (newTime < 0.1f)
             newTime = 0.1f;
         if (newTime > 5)

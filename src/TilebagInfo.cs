@@ -140,9 +140,9 @@ public class TileInfoBox
     }
 
     /// <summary>
-    /// Writes edits back into tileInfo. An empty field is restored from the stored value. Amounts
-    /// of zero or less are rejected and the previous amount is restored. Text that is not a number
-    /// makes int.Parse throw.
+    /// Writes edits back into tileInfo. An empty field, or one that is not a number, is restored
+    /// from the stored value. Amounts of zero or less are rejected and the previous amount is
+    /// restored.
     /// </summary>
     public void SyncTexts()
     {
@@ -152,7 +152,7 @@ public class TileInfoBox
         }
         else
         {
-            int value = int.Parse( amountInput.text );
+            int.TryParse( amountInput.text, out int value );
             if ( value > 0 )
             {
                 tileInfo.amount = value;
@@ -177,14 +177,13 @@ public class TileInfoBox
             tileInfo.letters = letterInput.text;
         }
 
-        if (valueInput.text.Length <= 0)
+        if (!int.TryParse( valueInput.text, out int newValue ))
         {
             valueInput.text = tileInfo.value.ToString();
         }
         else
         {
-            int value = int.Parse( valueInput.text );
-            tileInfo.value = value;
+            tileInfo.value = newValue;
         }
 
         // The display labels always show the corrected field text.

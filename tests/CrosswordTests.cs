@@ -162,6 +162,8 @@ public class CrosswordTests
         Press(Square(1, 1));
         p.Do("type SquareEditingBox/C K", "type Columns 3", "type Rows ", "click Resize");
         Assert.Equal(225, Squares().Length);
+        p.Do("type Columns -", "type Rows 2", "click Resize");
+        Assert.Equal(225, Squares().Length);
         Assert.Equal("15", Field("Columns"));
         Assert.Equal("15", Field("Rows"));
 

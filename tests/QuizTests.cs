@@ -304,7 +304,7 @@ public class QuizTests
     {
         Play p = Start("QI");
         p.Do("click QuickQuiz", "click SettingsButton", "click TileDesignView/TileDesignPrefab(Clone)",
-            "type TileColor/R 0", "type TileColor/G 0", "type LetterColor/B 0", "type HangtimeSetting/Input 9");
+            "type TileColor/R 0", "type TileColor/G 0", "type LetterColor/B 0", "type HangtimeSetting/Input 9", "type HangtimeSetting/Input -");
         Assert.Equal("5", p.Text("HangtimeSetting/Input/Text"));
         DragTile tile = Rack(p.wc)[0];
         Assert.Equal("Classic", tile.image.sprite.name);

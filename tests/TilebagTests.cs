@@ -190,7 +190,10 @@ public class TilebagTests
         box.valueInput.Type("0");
         Assert.Equal(0, info.value);
         Assert.Equal(("4", "CH", "0"), (box.countText.text, box.letterText.text, box.numberText.text));
-        Assert.Throws<FormatException>(() => box.valueInput.Type("x"));
+        // A field that holds no number is restored.
+        box.valueInput.Type("x");
+        box.amountInput.Type("-");
+        Assert.Equal(("0", 0, "4", 4), (box.valueInput.text, info.value, box.amountInput.text, info.amount));
     }
 
     [Fact]
