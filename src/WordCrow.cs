@@ -1009,7 +1009,7 @@ public class WordCrow : MonoBehaviour
                         switch (testFilter.command) {
                             case SearchFilterCommand.Anagram:
                                 if (testFilter.wildcards > 0) {
-                                    testBool = Utility.Contains(currentWord.word, testFilter.inputWithoutWildcards);
+                                    testBool = currentWord.word.Length == testFilter.input.Length && Utility.Contains(currentWord.word, testFilter.inputWithoutWildcards);
                                 }
                                 else {
                                     if (currentWord.alphagram != testFilter.input) {

@@ -206,6 +206,7 @@ public class SearchTests
             (LENGTH, RANGE, "3 4", true, w => w.Length == 2 || w.Length == 5),
             (VOWELS, RANGE, "2 2", false, w => w.Count(ch => "AEIOU".IndexOf(ch) >= 0) == 2),
             (SUBANAGRAM, -1, "race", true, w => !"ACRE ARC ARE CAR CARE EAR ERA RACE".Split(' ').Contains(w)),
+            (ANAGRAM, -1, "car?", true, w => !"ACRE CARE CARS RACE SCAR".Split(' ').Contains(w)),
         };
         foreach (var k in cases)
         {
