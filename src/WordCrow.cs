@@ -420,11 +420,12 @@ public class WordCrow : MonoBehaviour
     public IEnumerator LoadDBCRT(int dbIndex)
     {
         yield return wordbank.LoadDatabase(dbIndex);
-        // Only the first database loaded becomes active automatically. Later loads leave the
-        // current one as it is.
+        // Only the first database loaded becomes active automatically, and the word source in place
+        // of any listbox. Later loads leave the current one as it is.
         if (activeDatabase == null) {
             activeDatabase = wordbank.GetDatabase(dbIndex);
             activeDatabase.active = true;
+            activeListbox = null;
         }
         dbManager.SyncDBList();
     }

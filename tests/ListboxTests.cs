@@ -188,6 +188,11 @@ public class ListboxTests
 
         p.Do("click DB_Small", "click Search");
         Assert.Equal("3 words", p.Text("WordView/Count"));
+
+        // The first database loaded with a listbox open becomes the source too.
+        p = WithListbox("two", "CARE\nXYZ\n");
+        p.Do("click Listboxes", "click LB_two", "click DB_Small", "click AddFilter", "type Filter0/Input care", "click Search");
+        Assert.Equal("3 words", p.Text("WordView/Count"));
     }
 
     [Fact]
