@@ -106,7 +106,9 @@ public class TilebagEditor : App
     public void AddTileInfo()
     {
         // A letter already in the bag is not added again. Either way the view is resynced,
-        // which also resets boxes that were edited.
+        // which also resets boxes that were edited. The letter list is read afresh first, since
+        // a box edit renames its tile only.
+        activeTilebag.tileLetters = activeTilebag.tiles.ConvertAll( t => t.letters );
         if ( activeTilebag.tileLetters.IndexOf( tileAdditionInfo.letterInput.text ) < 0 )
         {
             activeTilebag.AddTileInfo( tileAdditionInfo );

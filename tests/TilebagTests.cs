@@ -69,6 +69,9 @@ public class TilebagTests
         // The last drawn box is QU's: its refused amount and emptied letters come back.
         p.Do("type TileView/Amount 0", "type TileView/Letters ", "type TileView/Value 8");
         Assert.Equal("A_1_9 QU_8_1", Shown());
+        // Renamed to B, the tile keeps the add box's B out.
+        p.Do("type TileView/Letters b", "type TileAddBox/Letters b", "click Add");
+        Assert.Equal("A_1_9 B_8_1", Shown());
 
         p.Do("click TileView/Delete");
         Assert.Equal("A_1_9", Shown());
