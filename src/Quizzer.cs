@@ -1944,7 +1944,8 @@ public class Quizzer : App
 
     void Update()
     {
-        if (awaitingAnswer)
+        // While paused (the settings screen or the history of words is up) no key answers.
+        if (awaitingAnswer && !paused)
         {
             // Backspace fires on key up, and letters fire on key down. Only one letter is handled
             // per frame.

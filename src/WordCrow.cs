@@ -527,7 +527,9 @@ public class WordCrow : MonoBehaviour
 
     public void SaveDB()
     {
-        StartCoroutine(SaveDBCRT());
+        if (activeDatabase != null) {
+            StartCoroutine(SaveDBCRT());
+        }
     }
 
     public void UpdateWord(Word word, bool save = false)
@@ -686,8 +688,9 @@ public class WordCrow : MonoBehaviour
                 quizzingWordList.RemoveAt(index);
                 toAdd = currentWord.linkedAlphagram;
 
+                // A word whose alphagram is already asked adds no question.
                 activeQuiz.AddQuestion(toAdd);
-                count++;
+                count = activeQuiz.questions.Count;
 
                 // The progress bar updates and the coroutine yields only every 10 questions, so
                 // large quizzes don't stall a frame. For example, 50 questions give 5 updates.

@@ -106,13 +106,33 @@ public class QuizTests
         Type(p, "QI");
         Assert.Equal("Quiz Complete!", p.Text("QuizHeader"));
         Assert.Equal("1_1_0", Figures(p.data + "/Listboxes/Box.txt", "QI"));
+
+        // With no source at all the empty quiz has nothing to save.
+        new Play().Do("click QuickQuiz");
+    }
+
+    [Fact]
+    public void AQuizAsksAsManyAlphagramsAsItsQuestions()
+    {
+        // 120 anagrams of ABCDE and QI: drawing words until two questions are made reaches QI.
+        IEnumerable<string> words = new string[] { "" };
+        for (int i = 0; i < 5; i++)
+        {
+            words = words.SelectMany(w => "ABCDE".Where(c => !w.Contains(c)).Select(c => w + c));
+        }
+        Play p = Start(string.Join("\n", words) + "\nQI");
+        Run(p, Profile(p, 2));
+        Assert.Equal("1/2", p.Text("QuestionNumber/Text"));
     }
 
     [Fact]
     public void KeysHintsMarksAndSkipsAnswerTheQuestion()
     {
         Play p = Start(ACER);
-        p.Do("click QuickQuiz", "key C", "key A", "key R");
+        // No key answers while the history of words is up.
+        p.Do("click QuickQuiz", "click HistoryButton", "key C", "key A", "key R", "key E", "wait 2", "click Resume");
+        Assert.Equal("Anagrams: 0 / 3", p.Text("NumAnagrams/Text"));
+        p.Do("key C", "key A", "key R");
         Assert.Equal("CAR", p.Text("AnswerArea/Text"));
         p.Do("key Backspace");
         Assert.Equal("CA", p.Text("AnswerArea/Text"));
