@@ -245,7 +245,7 @@ public class Crossword : App
         {
             for(int j = 0; j < activeCrossword.rows; j++)
             {
-                crosswordSquares[i, j].texts[4].gameObject.SetActive(lettersVisible);
+                crosswordSquares[i, j].texts[CENTER].gameObject.SetActive(lettersVisible);
             }
         }
     }
@@ -467,7 +467,7 @@ public class Crossword : App
     public void Recolor(GUIObject box, Color col, Color texCol)
     {
         box.images[0].color = col;
-        for(int t = 0; t < 5; t++)
+        for(int t = 0; t < NUMINPUTS; t++)
         {
             box.texts[t].color = texCol;
         }
@@ -476,7 +476,7 @@ public class Crossword : App
     public void Recolor(GUIObject fromBox, GUIObject toBox)
     {
         toBox.images[0].color = fromBox.images[0].color;
-        for (int t = 0; t < 5; t++)
+        for (int t = 0; t < NUMINPUTS; t++)
         {
             toBox.texts[t].color = fromBox.texts[t].color;
         }
@@ -485,7 +485,7 @@ public class Crossword : App
     public void Recolor(CrosswordPuzzleSquare fromBox, GUIObject toBox)
     {
         toBox.images[0].color = fromBox.color;
-        for (int t = 0; t < 5; t++)
+        for (int t = 0; t < NUMINPUTS; t++)
         {
             toBox.texts[t].color = fromBox.texColor;
         }
@@ -586,7 +586,7 @@ public class Crossword : App
     public override void ColorChanged(ColorPicker picker, Color col, Color texCol)
     {
         squareEditingBox.images[0].color = col;
-        for(int i = 0; i < 5; i++)
+        for(int i = 0; i < NUMINPUTS; i++)
         {
             squareEditingBox.texts[i].color = texCol;
             squareEditingInputs[i].placeholder.color = texCol;
@@ -609,7 +609,7 @@ public class Crossword : App
 
         if(squareSelected == null)
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < NUMINPUTS; i++)
             {
                 squareEditingInputs[i].gameObject.SetActive(false);
                 squareEditingInputs[i].text = "";
@@ -617,7 +617,7 @@ public class Crossword : App
             return;
         }
 
-        for(int i = 0; i < 5; i++)
+        for(int i = 0; i < NUMINPUTS; i++)
         {
             squareEditingInputs[i].gameObject.SetActive(true);
             squareEditingInputs[i].text = squareSelected.texts[i].text;
@@ -632,14 +632,14 @@ public class Crossword : App
     {
         if(fromSquare == null)
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < NUMINPUTS; i++)
             {
                 toSquare.texts[i].SetText("");
             }
             return;
         }
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < NUMINPUTS; i++)
         {
             toSquare.texts[i].SetText(fromSquare.texts[i]);
         }
@@ -648,7 +648,7 @@ public class Crossword : App
 
     public void SyncSquare(GUIObject fromSquare, GUIObject toSquare)
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < NUMINPUTS; i++)
         {
             toSquare.texts[i].SetText(fromSquare.texts[i].text);
         }
@@ -658,7 +658,7 @@ public class Crossword : App
     public void SyncSquare(GUIObject fromSquare, CrosswordPuzzleSquare toSquare)
     {
         if (toSquare == null) return;
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < NUMINPUTS; i++)
         {
             toSquare.texts[i] = fromSquare.texts[i].text;
         }
@@ -787,7 +787,7 @@ public class Crossword : App
                     {
                         squareEditingBox = go;
 
-                        squareEditingInputs = new TMP_InputField[5];
+                        squareEditingInputs = new TMP_InputField[NUMINPUTS];
 
                         RearrangeTexts(squareEditingBox);
 
@@ -818,7 +818,7 @@ public class Crossword : App
                         }
 
                         // Any index left unfilled by a missing child name throws here.
-                        for (int j = 0; j < 5; j++)
+                        for (int j = 0; j < NUMINPUTS; j++)
                         {
                             squareEditingInputs[j].onEndEdit.AddListener(delegate { SquareInputEdited(); });
                         }
@@ -889,7 +889,7 @@ public class Crossword : App
     /// </summary>
     public void RearrangeTexts(GUIObject square)
     {
-        TextMeshProUGUI[] newTexts = new TextMeshProUGUI[5];
+        TextMeshProUGUI[] newTexts = new TextMeshProUGUI[NUMINPUTS];
         for (int t = 0; t < square.texts.Length; t++)
         {
             switch (square.texts[t].name)
