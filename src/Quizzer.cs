@@ -295,7 +295,7 @@ public class Quizzer : App
         pauseBackButton.onClick.AddListener(() => OpenPauseScreen(false));
         pauseSavesButton.onClick.AddListener(() => saveFileManager.Active(true));
 
-        settingsFilepath = Application.persistentDataPath + "/Settings/QuizzerSettings.txt";
+        settingsFilepath = Application.persistentDataPath + WordCrow.SETTINGS_FOLDER + WordCrow.QUIZZERSETTINGS_FILE + ".txt";
         LoadSettings();
         SyncTileDesigns();
 
@@ -329,8 +329,6 @@ public class Quizzer : App
                 tileColor = Utility.StringToColor(sr.ReadLine());
                 letterColor = Utility.StringToColor(sr.ReadLine());
                 hangtime = float.Parse(sr.ReadLine());
-
-                sr.Close();
             }
             catch (System.Exception e) { Debug.Log(e.Message); }
         }
@@ -344,7 +342,7 @@ public class Quizzer : App
         StreamWriter sw = File.CreateText(settingsFilepath);
         sw.WriteLine(tileDesign.name);
         sw.WriteLine(Utility.ColorToString(tileColor));
-        sw.WriteLine(letterColor.r.ToString() + "_" + letterColor.g.ToString() + "_" + letterColor.b.ToString());
+        sw.WriteLine(Utility.ColorToString(letterColor));
         sw.WriteLine(hangtime.ToString());
         sw.Close();
     }
@@ -1709,7 +1707,7 @@ public class Quizzer : App
                 break;
             case QUIZCOMP_BACK:
                 quizComplete.Active(false);
-                wordCrow.OpenApp(0, true, false);
+                wordCrow.OpenApp(WordCrow.DB_MANAGER, true, false);
                 break;
             case QUIZCOMP_REGEN:
                 quizRegenBox.Active(true);
@@ -1867,18 +1865,18 @@ public class Quizzer : App
         if (word.skipped)
             return '-';
         else if (word.quizAnswer)
-            return 'O';
+            return WordCrow.TICK_CHAR;
         else
-            return 'X';
+            return WordCrow.CROSS_CHAR;
     }
     public char WordResultCode(int val)
     {
         if (val == BTN_SKIP)
             return '-';
         else if (val == BTN_MARK_CORRECT)
-            return 'O';
+            return WordCrow.TICK_CHAR;
         else if (val == BTN_MARK_WRONG)
-            return 'X';
+            return WordCrow.CROSS_CHAR;
         else
             return ' ';
     }
