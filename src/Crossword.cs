@@ -79,7 +79,7 @@ public class Crossword : App
     {
         base.StartCall(wc);
 
-        saveFolder = Application.persistentDataPath + "/Crosswords/";
+        saveFolder = Application.persistentDataPath + WordCrow.CROSSWORDS_FOLDER;
         renderSquare = wordCrow.renderCrossword;
         renderTex = wordCrow.renderTex;
         // Texture the exporter reads each rendered square into; it must match the render texture
@@ -109,7 +109,7 @@ public class Crossword : App
             backButton.buttons[0].onClick.AddListener(delegate { wordCrow.ReturnToNest(); });
             clearButton.buttons[0].onClick.AddListener(delegate { ClearCrossword(); });
             colorMinusButton.buttons[0].onClick.AddListener(delegate { RemoveColor(); });
-            saveButton.buttons[0].onClick.AddListener(delegate { ButtonClicked("SFM_SAVE"); });
+            saveButton.buttons[0].onClick.AddListener(delegate { ButtonClicked(SaveFileManager.SAVE); });
             recolorButton.buttons[0].onClick.AddListener(delegate { RecolorAll(); });
             hideButton.buttons[0].onClick.AddListener(delegate { ToggleLetters(); });
 
@@ -684,7 +684,7 @@ public class Crossword : App
 
     public override void ButtonClicked(string str)
     {
-        if(str == "SFM_LOAD")
+        if(str == SaveFileManager.LOAD)
         {
             if (filenameInput.text.Length > 0)
             {
@@ -695,11 +695,11 @@ public class Crossword : App
                 }
             }
         }
-        else if(str == "SFM_BACK")
+        else if(str == SaveFileManager.BACK)
         {
             OpenManager(false);
         }
-        else if(str == "SFM_SAVE")
+        else if(str == SaveFileManager.SAVE)
         {
             if (filenameInput.text.Length > 0)
             {
@@ -709,7 +709,7 @@ public class Crossword : App
                 saveFileManager.Save(sf);
             }
         }
-        else if(str == "SFM_DELE")
+        else if(str == SaveFileManager.DELETE)
         {
             if (filenameInput.text.Length > 0)
             {

@@ -46,7 +46,7 @@ public class TilebagEditor : App
     {
         base.StartCall( wc );
 
-        saveFolder = Application.persistentDataPath + "/Tilebags/";
+        saveFolder = Application.persistentDataPath + WordCrow.TILEBAGS_FOLDER;
 
         activeTilebag = new Tilebag( "" );
 
@@ -81,7 +81,7 @@ public class TilebagEditor : App
 
             addButton.buttons[0].onClick.AddListener( () => { AddTileInfo(); } );
 
-            saveButton.buttons[0].onClick.AddListener( () => { ButtonClicked( "SFM_SAVE" ); } );
+            saveButton.buttons[0].onClick.AddListener( () => { ButtonClicked( SaveFileManager.SAVE ); } );
             managerButton.buttons[0].onClick.AddListener( () => { OpenManager( true ); } );
             backButton.buttons[0].onClick.AddListener( () => { ShutdownCall(); } );
             clearButton.buttons[0].onClick.AddListener( () => { ClearTilebag(); } );
@@ -263,7 +263,7 @@ public class TilebagEditor : App
         SaveFile sf;
         switch ( str )
         {
-            case "SFM_LOAD":
+            case SaveFileManager.LOAD:
 
                 if ( filenameInput.text.Length > 0 )
                 {
@@ -276,10 +276,10 @@ public class TilebagEditor : App
                 }
                 break;
 
-            case "SFM_BACK":
+            case SaveFileManager.BACK:
                 OpenManager( false );
                 break;
-            case "SFM_SAVE":
+            case SaveFileManager.SAVE:
 
                 if ( filenameInput.text.Length > 0 )
                 {
@@ -292,7 +292,7 @@ public class TilebagEditor : App
                 }
                 break;
 
-            case "SFM_DELE":
+            case SaveFileManager.DELETE:
 
                 if ( filenameInput.text.Length > 0 )
                 {
