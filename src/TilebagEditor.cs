@@ -10,7 +10,6 @@ public class TilebagEditor : App
 
     List<TileInfoBox> tiles;
     List<TileInfoBox> tilePool;
-    List<string> tileLetters;
 
     Tilebag activeTilebag;
    
@@ -52,7 +51,6 @@ public class TilebagEditor : App
 
         tiles = new List<TileInfoBox>();
         tilePool = new List<TileInfoBox>();
-        tileLetters = new List<string>();
 
         // All wiring below depends on objects found by AssignObjects; if the save file manager was
         // not found, none of the buttons get listeners.
