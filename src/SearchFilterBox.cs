@@ -199,9 +199,9 @@ public class SearchFilterBox : MonoBehaviour
       mainCommandButton.texts[0].SetText(str);
       filter.command = commandCode;
 
-      // Commands 11 and above take numbers and may use any operator; the rest are text with Equal
-      // only.
-      if ((int)commandCode >= 11)
+      // Commands from Length (11) on take numbers and may use any operator; the rest are text with
+      // Equal only.
+      if (commandCode >= SearchFilterCommand.Length)
       {
          singleInput.contentType = TMP_InputField.ContentType.IntegerNumber;
          operatorButton.Active(true);
@@ -351,7 +351,7 @@ public class SearchFilter
       firstNumber = filter.firstNumber;
       secondNumber = filter.secondNumber;
 
-      if ((int)command >= 11)
+      if (command >= SearchFilterCommand.Length)
       {
          useNumber = true;
       }
@@ -408,7 +408,7 @@ public class SearchFilter
       secondNumber = int.Parse(strs[i]);
       ++i;
 
-      if ((int)command >= 11)
+      if (command >= SearchFilterCommand.Length)
       {
          useNumber = true;
       }

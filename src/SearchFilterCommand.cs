@@ -1,6 +1,6 @@
 /// <summary>
-/// The text commands take 0 to 10 and the numeric ones 11 and above; SearchFilterBox and
-/// SearchFilter rely on that split.
+/// The text commands take 0 to 10 and the numeric ones, from Length, 11 and above; SearchFilterBox
+/// and SearchFilter rely on that split.
 /// </summary>
 public enum SearchFilterCommand
 {
