@@ -161,7 +161,6 @@ public class WordCrow : MonoBehaviour
 
     [Header("User Profile")]
     private float playtime;
-    [Header("User Profile")]
     private float sessionTime;
 
 
